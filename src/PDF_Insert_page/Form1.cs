@@ -21,7 +21,7 @@ namespace PDF_Insert_page
         private const string app_ver    = "0.2.3";
         private string appExePath;
 
-        private string updateServerBaseUrl = "http://203.0.113.10:3099";
+        private string updateServerBaseUrl = System.Configuration.ConfigurationManager.AppSettings["UpdateServerBaseUrl"] ?? "http://203.0.113.10:3099";
 
         private string loggedInUserId;
         
