@@ -67,6 +67,7 @@ namespace PDF_Insert_page
             listBox1.ItemHeight = 15;
             listBox1.Location = new System.Drawing.Point(0, 0);
             listBox1.Name = "listBox1";
+            listBox1.SelectionMode = System.Windows.Forms.SelectionMode.MultiExtended;
             listBox1.Size = new System.Drawing.Size(533, 340);
             listBox1.TabIndex = 0;
             // 
@@ -77,6 +78,7 @@ namespace PDF_Insert_page
             listBox2.ItemHeight = 15;
             listBox2.Location = new System.Drawing.Point(0, 0);
             listBox2.Name = "listBox2";
+            listBox2.SelectionMode = System.Windows.Forms.SelectionMode.MultiExtended;
             listBox2.Size = new System.Drawing.Size(547, 340);
             listBox2.TabIndex = 1;
             // 
