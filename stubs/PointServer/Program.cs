@@ -59,7 +59,11 @@ namespace PointServer
                     try { context = listener.GetContext(); }
                     catch { break; }
                     try { Handle(context, accounts, sessions, packagesDir); }
-                    catch (Exception ex) { Send(context.Response, 500, new { error = ex.Message }); }
+                    catch (Exception ex)
+                    {
+                        try { Send(context.Response, 500, new { error = ex.Message }); }
+                        catch { } // the client is gone
+                    }
                 }
             }) { IsBackground = true }.Start();
             return listener;
