@@ -9,14 +9,16 @@ using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Threading;
 
 static class Updater
 {
     static int Main(string[] args)
     {
         string appTitle = args[0], zipPath = args[1], installDir = args[2], exeName = args[3], checksum = args[4];
-        try { Process.GetProcessById(int.Parse(args[5])).WaitForExit(); }
-        catch (ArgumentException) { } // already gone
+        // Under Mono, WaitForExit does not wait for a process that is not our child: ask until it is gone.
+        try { while (true) { Process.GetProcessById(int.Parse(args[5])).Dispose(); Thread.Sleep(200); } }
+        catch (ArgumentException) { }
 
         string actual;
         using (var sha = SHA256.Create())
