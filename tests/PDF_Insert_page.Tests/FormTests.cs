@@ -302,6 +302,31 @@ public class FormTests
     }
 
     [Fact]
+    public void EditUserInfo_OpensTheAccountPage()
+    {
+        // Mono 6.8 never reaches xdg-open (see README); it first runs the address itself if the
+        // working folder holds an executable of that name, so a script there stands for the browser.
+        var browser = Path.Combine(dir, "https:/www.pdftools.example/openMypage/kim");
+        Directory.CreateDirectory(Path.GetDirectoryName(browser));
+        File.WriteAllText(browser, "#!/bin/sh\necho \"$0\" > \"" + dir + "/opened\"\n");
+        Process.Start("chmod", "+x \"" + browser + "\"").WaitForExit();
+        var cwd = Environment.CurrentDirectory;
+        Environment.CurrentDirectory = dir;
+        using var stand = Stand.With(Stand.Account("kim", 0));
+        try
+        {
+            WithForm(stand, "kim", async form =>
+            {
+                Get<ToolStripMenuItem>(form, "사용자정보수정ToolStripMenuItem").PerformClick();
+                await Until(() => File.Exists(Path.Combine(dir, "opened")));
+                Assert.Equal(new[] { "홈페이지에서 정보를 수정하세요\n\n홈페이지가 열립니다." }, Messages);
+            });
+        }
+        finally { Environment.CurrentDirectory = cwd; }
+        Assert.EndsWith("https://www.pdftools.example/openMypage/kim\n", File.ReadAllText(Path.Combine(dir, "opened")));
+    }
+
+    [Fact]
     public void Help_ShowsHelpBox()
     {
         using var stand = Stand.With(Stand.Account("kim", 0));
