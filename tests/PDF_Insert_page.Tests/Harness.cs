@@ -75,7 +75,7 @@ public static class Harness
     /// <summary>Texts of the message boxes answered so far; the next Yes/No box is answered with Answer.</summary>
     public static readonly List<string> Messages = new List<string>();
     public static DialogResult Answer = DialogResult.Yes;
-    /// <summary>What the next save dialog is given; null cancels it.</summary>
+    /// <summary>What the next save dialog is given.</summary>
     public static string SavePath;
 
     public static int FreePort()
@@ -106,8 +106,7 @@ public static class Harness
                 timer.Tick += (s, e) => AnswerDialogs();
                 timer.Start();
                 ready.Set();
-                while (true) Application.Run(); // again after a test's own Application.Run ends the loop
-
+                Application.Run();
             }) { IsBackground = true };
             thread.SetApartmentState(ApartmentState.STA);
             thread.Start();
@@ -140,7 +139,6 @@ public static class Harness
             }
             else if (form.GetType().Name == "DialogForm" && Get(form, "owner") is SaveFileDialog dialog)
             {
-                if (SavePath == null) { ((Button)Get(dialog, "cancelButton")).PerformClick(); continue; }
                 ((ComboBox)Get(dialog, "fileNameComboBox")).Text = SavePath;
                 form.BeginInvoke(new Action(((Button)Get(dialog, "openSaveButton")).PerformClick));
             }
