@@ -85,6 +85,7 @@ namespace PointServer
             string Field(string name) => body.ValueKind == JsonValueKind.Object && body.TryGetProperty(name, out var v) && v.ValueKind != JsonValueKind.Null
                 ? (v.ValueKind == JsonValueKind.String ? v.GetString() : v.GetRawText()) : null;
             Account Find(string id) => accounts.FirstOrDefault(a => a.Id == id);
+            Account FindByEmail() => accounts.FirstOrDefault(a => a.Email != null && a.Email == Field("email"));
 
             switch (route)
             {
@@ -122,7 +123,7 @@ namespace PointServer
                 }
                 case "POST get-password-hint":
                 {
-                    var account = accounts.FirstOrDefault(a => a.Email != null && a.Email == Field("email"));
+                    var account = FindByEmail();
                     if (account == null)
                         Send(response, 404, new { error = "등록되지 않은 이메일입니다." });
                     else
@@ -131,7 +132,7 @@ namespace PointServer
                 }
                 case "POST verify-hint-answer":
                 {
-                    var account = accounts.FirstOrDefault(a => a.Email != null && a.Email == Field("email"));
+                    var account = FindByEmail();
                     if (account != null && account.HintAnswer == Field("hintAnswer"))
                         Send(response, 200, new { success = true, message = "답변이 확인되었습니다." });
                     else
@@ -250,18 +251,16 @@ namespace PointServer
                 Send(response, 404, new { error = "업데이트 파일이 없습니다." });
                 return;
             }
-            var bytes = File.ReadAllBytes(package);
-            response.ContentType = "application/zip";
-            response.ContentLength64 = bytes.Length;
-            response.OutputStream.Write(bytes, 0, bytes.Length);
-            response.Close();
+            Write(response, 200, "application/zip", File.ReadAllBytes(package));
         }
 
-        private static void Send(HttpListenerResponse response, int status, object data)
+        private static void Send(HttpListenerResponse response, int status, object data) =>
+            Write(response, status, "application/json; charset=utf-8", JsonSerializer.SerializeToUtf8Bytes(data, json));
+
+        private static void Write(HttpListenerResponse response, int status, string contentType, byte[] bytes)
         {
-            var bytes = JsonSerializer.SerializeToUtf8Bytes(data, json);
             response.StatusCode = status;
-            response.ContentType = "application/json; charset=utf-8";
+            response.ContentType = contentType;
             response.ContentLength64 = bytes.Length;
             response.OutputStream.Write(bytes, 0, bytes.Length);
             response.Close();
