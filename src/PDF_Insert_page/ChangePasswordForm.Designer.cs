@@ -39,6 +39,7 @@ namespace PDF_Insert_page
             // 
             txt_CurrentPassword.Location = new System.Drawing.Point(142, 27);
             txt_CurrentPassword.Name = "txt_CurrentPassword";
+            txt_CurrentPassword.PasswordChar = '*';
             txt_CurrentPassword.Size = new System.Drawing.Size(156, 23);
             txt_CurrentPassword.TabIndex = 1;
             // 
@@ -46,6 +47,7 @@ namespace PDF_Insert_page
             // 
             txt_NewPassword.Location = new System.Drawing.Point(142, 61);
             txt_NewPassword.Name = "txt_NewPassword";
+            txt_NewPassword.PasswordChar = '*';
             txt_NewPassword.Size = new System.Drawing.Size(156, 23);
             txt_NewPassword.TabIndex = 3;
             // 
@@ -71,6 +73,7 @@ namespace PDF_Insert_page
             // 
             txt_ConfirmPassword.Location = new System.Drawing.Point(142, 92);
             txt_ConfirmPassword.Name = "txt_ConfirmPassword";
+            txt_ConfirmPassword.PasswordChar = '*';
             txt_ConfirmPassword.Size = new System.Drawing.Size(156, 23);
             txt_ConfirmPassword.TabIndex = 5;
             // 

@@ -235,6 +235,8 @@ public class FormTests
         {
             var form = new ChangePasswordForm("kim");
             form.Show();
+            foreach (var name in new[] { "txt_CurrentPassword", "txt_NewPassword", "txt_ConfirmPassword" })
+                Assert.Equal('*', Get<TextBox>(form, name).PasswordChar);
             foreach (var (current, next, confirm, warning) in new[]
             {
                 ("pw-kim", " ", " ", "모든 비밀번호 필드를 입력해야 합니다."),
