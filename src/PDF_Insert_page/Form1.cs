@@ -125,7 +125,7 @@ namespace PDF_Insert_page
            await LoadUserPointsAsync();
 
            //사용자정보 확인하여 변경.
-           await CheckUserProgramsDebug(loggedInUserId);
+           await CheckUserProgramsAsync(loggedInUserId);
 
         }
 
@@ -200,7 +200,7 @@ namespace PDF_Insert_page
 
 
 
-        public async Task CheckUserProgramsDebug(string userId)
+        public async Task CheckUserProgramsAsync(string userId)
         { 
 
             var (success, message, programList) = await ApiService.GetUserProgramsAsync(userId);
@@ -477,7 +477,7 @@ namespace PDF_Insert_page
         private void 도움말HToolStripMenuItem1_Click(object sender, EventArgs e)
         {
             MessageBox.Show(
-            "PDF Insert Page\n\n버전: 0.2.3\n\n" +
+            $"PDF Insert Page\n\n버전: {app_ver}\n\n" +
             "\n1. 왼쪽 창\n" +
             "  - 삽입할 페이지(예: 간지 1~10장)가 포함된 1개의 PDF 파일을 드래그하세요.\n\n" +
             "2. 오른쪽 창\n" +

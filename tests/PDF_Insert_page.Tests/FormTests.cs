@@ -12,7 +12,7 @@ using PdfSharp.Pdf.IO;
 using Xunit;
 using static Harness;
 
-/// <summary>The jobs of the window, through Form1 and ChangePasswordForm as the program joins them.</summary>
+/// <summary>What the window does, through Form1 and ChangePasswordForm as the program joins them.</summary>
 public class FormTests
 {
     private readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
@@ -25,7 +25,7 @@ public class FormTests
         var form = new Form1(id, "이름");
         form.Show();
         await Until(() => !Get<Label>(form, "lbl_UserPoints").Text.StartsWith("point :") && !Get<Label>(form, "lbl_UserPoints").Text.EndsWith("..."));
-        await form.CheckUserProgramsDebug(id);
+        await form.CheckUserProgramsAsync(id);
         await body(form);
     });
 
