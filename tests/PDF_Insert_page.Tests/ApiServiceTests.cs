@@ -2,7 +2,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
 
-/// <summary>The account and point jobs through ApiService against the stand-in server, and ApiService's own rules.</summary>
+/// <summary>Accounts and points through ApiService against the stand-in server, and ApiService's own rules.</summary>
 public class ApiServiceTests
 {
     [Fact]

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 using PDF_Insert_page;
 using Xunit;
 
-/// <summary>The update job through UpdateClient against the stand-in server, and update.exe installing the package.</summary>
+/// <summary>Updating through UpdateClient against the stand-in server, and update.exe installing the package.</summary>
 public class UpdateTests
 {
     private readonly string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))).FullName;
